@@ -476,6 +476,20 @@ public class GameMaster : MonoBehaviour
         lvl.Width += left + right;
         lvl.Height += top + bottom;
         lvl.TileDataArray = NewTileDataArray;
+        // The tiles under entities move with the shift, and those cropped away are dropped.
+        List<Vector2Int> OverwritePositions = new List<Vector2Int>();
+        List<TileDataType> OverwriteArray = new List<TileDataType>();
+        for (int i = 0; i < lvl.TileOverwritePositions.Length; i++)
+        {
+            Vector2Int p = lvl.TileOverwritePositions[i] + new Vector2Int(left, bottom);
+            if (p.x >= 0 && p.y >= 0 && p.x < lvl.Width && p.y < lvl.Height)
+            {
+                OverwritePositions.Add(p);
+                OverwriteArray.Add(lvl.TileOverwriteArray[i]);
+            }
+        }
+        lvl.TileOverwritePositions = OverwritePositions.ToArray();
+        lvl.TileOverwriteArray = OverwriteArray.ToArray();
         LoadLevel(lvl);
     }
 }

@@ -69,7 +69,7 @@ public class MenuMaster : MonoBehaviour
         }
         else
         {
-            Process.Start("https://developer.example:1025");
+            Process.Start(new ProcessStartInfo("https://developer.example:1025") { UseShellExecute = true });
         }
     }
     /// <summary>
