@@ -44,7 +44,7 @@ namespace Tests
         /// </summary>
         protected static string[] Screen()
         {
-            return Program.Show().Split('\n').SkipWhile(l => l != "Level:").Skip(1).TakeWhile(l => l.StartsWith("  "))
+            return Program.Show().Split('\n').SkipWhile(l => l != "Level:").Skip(1).TakeWhile(l => l.StartsWith("  ") && l[3] != ' ')
                 .Select(l => l.Substring(5)).ToArray();
         }
 
