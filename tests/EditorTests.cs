@@ -79,7 +79,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AttributesAreCopiedAndPastedWithKeysAndScreen()
+        public void AttributesAreCopiedAndPastedWithKeysAndRows()
         {
             Run("send MenuMaster EditNew", "send \"TileListing: Door\" SetEdit", "click 1 1", "click 2 1", "click 3 1",
                 "send \"TileListing: Gem\" SetEdit", "click 5 1", "click 6 1", "send Editor SetMode Edit",
