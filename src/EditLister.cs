@@ -94,22 +94,22 @@ public class EditLister : Lister
     {
         if (ReadyToApply)
         {
-            // Child indices assume one header child before the attribute rows; reading the tile
-            // rows from i+2 and the entity rows from i+TileAttributes+1 depends on how
-            // ListingParent is laid out.
+            // Child indices assume a placeholder child and the header row before the attribute
+            // rows; reading the tile rows from i+2 and the entity rows from i+TileAttributes+2
+            // depends on how ListingParent is laid out.
             if (ListingParent.childCount >= TileAttributes)
             {
                 CompactableDataEntry[] TileInfo = new CompactableDataEntry[TileAttributes];
-                // For example, 5 children and 2 tile attributes leave 5-1-2 = 2 entity entries.
-                CompactableDataEntry[] EntityInfo = new CompactableDataEntry[ListingParent.childCount - 1 - TileAttributes];
+                // For example, 5 children and 2 tile attributes leave 5-2-2 = 1 entity entry.
+                CompactableDataEntry[] EntityInfo = new CompactableDataEntry[ListingParent.childCount - 2 - TileAttributes];
 
                 for (int i = 0; i < TileAttributes; i++)
                 {
                     TileInfo[i] = ListingParent.GetChild(i + 2).GetComponent<EditListing>().ToDataEntry();
                 }
-                for (int i = 0; i < ListingParent.childCount - TileAttributes - 1; i++)
+                for (int i = 0; i < ListingParent.childCount - TileAttributes - 2; i++)
                 {
-                    EntityInfo[i] = ListingParent.GetChild(i + TileAttributes + 1).GetComponent<EditListing>().ToDataEntry();
+                    EntityInfo[i] = ListingParent.GetChild(i + TileAttributes + 2).GetComponent<EditListing>().ToDataEntry();
                 }
 
                 EditTile.SetData(TileInfo);
@@ -131,15 +131,15 @@ public class EditLister : Lister
         // Uses the same child layout as ApplyToTile; the edited values on screen are copied, not
         // the tile's stored data.
         CompactableDataEntry[] TileInfo = new CompactableDataEntry[TileAttributes];
-        CompactableDataEntry[] EntityInfo = new CompactableDataEntry[ListingParent.childCount - 1 - TileAttributes];
+        CompactableDataEntry[] EntityInfo = new CompactableDataEntry[ListingParent.childCount - 2 - TileAttributes];
 
         for (int i = 0; i < TileAttributes; i++)
         {
             TileInfo[i] = ListingParent.GetChild(i + 2).GetComponent<EditListing>().ToDataEntry();
         }
-        for (int i = 0; i < ListingParent.childCount - TileAttributes - 1; i++)
+        for (int i = 0; i < ListingParent.childCount - TileAttributes - 2; i++)
         {
-            EntityInfo[i] = ListingParent.GetChild(i + TileAttributes + 1).GetComponent<EditListing>().ToDataEntry();
+            EntityInfo[i] = ListingParent.GetChild(i + TileAttributes + 2).GetComponent<EditListing>().ToDataEntry();
         }
         Editor.TileClipboard = TileInfo;
         Editor.TileEntityClipboard = EntityInfo;

@@ -25,19 +25,19 @@ public class Follow : MonoBehaviour
                 f += new Vector3(transform.position.x,0,0);
             }
             else {
-                f += new Vector3(ToFollow.position.x, 0, 0);
+                f += new Vector3(ToFollow.position.x + Offset.x, 0, 0);
             }
             if (!Y) {
                 f += new Vector3(0,transform.position.y, 0);
             }
             else {
-                f += new Vector3(0, ToFollow.position.y, 0);
+                f += new Vector3(0, ToFollow.position.y + Offset.y, 0);
             }
             if (!Z) {
                 f += new Vector3(0,0,transform.position.z);
             }
             else {
-                f += new Vector3(0,0,ToFollow.position.z);
+                f += new Vector3(0,0,ToFollow.position.z + Offset.z);
             }
 
             // A value above 1 for the lerp factor is clamped by Vector3.Lerp, so on a slow frame

@@ -128,18 +128,20 @@ public class GameMaster : MonoBehaviour
             for (int y = 0; y < level.Height; y++) {
                 // If the data is shorter than the grid, the missing cells default to type 1.
                 int TypeID = 1;
+                CompactableDataEntry[] DataEntries = new CompactableDataEntry[0];
                 if (dataIndex < level.TileDataArray.Length) {
                     TypeID = level.TileDataArray[dataIndex].Type;
+                    DataEntries = level.TileDataArray[dataIndex].DataEntries;
                 }
                 Tile t = TileAndEntityFromInt(new Vector2Int(x, y), TypeID);
                 // A cell with an entity stores that entity's data, not the data of the tile under
                 // it, which matches GetLevel.
                 if (t.entity != null) {
-                    t.entity.SetData(level.TileDataArray[dataIndex].DataEntries);
+                    t.entity.SetData(DataEntries);
                     t.entity.UpdateSprite();
                 }
                 else {
-                    t.SetData(level.TileDataArray[dataIndex].DataEntries);
+                    t.SetData(DataEntries);
                 }
                 t.UpdateSprite();
                 dataIndex += 1;

@@ -63,12 +63,12 @@ public class Lister : MonoBehaviour
             }
         }
 
-        // Row count is Count/Columns rounded after adding 0.1, so 5 items in 2 columns is 2.6,
-        // rounding to 3 rows; height is Spacer + rows*(Spacer+ItemHeight).
+        // Row count is Count/Columns rounded up, so 5 items in 2 columns is 2.5, giving 3 rows;
+        // height is Spacer + rows*(Spacer+ItemHeight).
         if (!AutoColumns && !AdaptListingToFitColumns)
-            ListingParent.sizeDelta = new Vector2(ListingParent.sizeDelta.x, Spacer + (Spacer + ItemHeight) * Mathf.RoundToInt(Count / (float)Columns + 0.1f));
+            ListingParent.sizeDelta = new Vector2(ListingParent.sizeDelta.x, Spacer + (Spacer + ItemHeight) * Mathf.CeilToInt(Count / (float)Columns));
         else
-            ListingParent.sizeDelta = new Vector2(0, Spacer + (Spacer + ItemHeight) * Mathf.RoundToInt(Count / (float)Columns + 0.1f));
+            ListingParent.sizeDelta = new Vector2(0, Spacer + (Spacer + ItemHeight) * Mathf.CeilToInt(Count / (float)Columns));
 
         // should listings adapt to fit in the columns the best way possible?
         if (AdaptListingToFitColumns)
@@ -115,15 +115,14 @@ public class Lister : MonoBehaviour
                 {
                     rect.anchorMin = new Vector2(0, 1);
                     rect.anchorMax = new Vector2(0, 1);
-                    // Uses Spacer, not ColumnSpacer, between columns; ColumnSpacer is only the
-                    // outer margin.
-                    rect.anchoredPosition = new Vector3(ColumnSpacer + ItemWidth / 2 + (ItemWidth + Spacer) * (columnsRevised - 1), -Spacer - ItemHeight / 2 - (ItemHeight + Spacer) * happens);
+                    // ColumnSpacer is both the outer margin and the gap between columns.
+                    rect.anchoredPosition = new Vector3(ColumnSpacer + ItemWidth / 2 + (ItemWidth + ColumnSpacer) * (columnsRevised - 1), -Spacer - ItemHeight / 2 - (ItemHeight + Spacer) * happens);
                 }
                 else
                 {
                     rect.anchorMin = new Vector2(1, 1);
                     rect.anchorMax = new Vector2(1, 1);
-                    rect.anchoredPosition = new Vector3(-ColumnSpacer - ItemWidth / 2 - (ItemWidth + Spacer) * (Columns - columnsRevised), -Spacer - ItemHeight / 2 - (ItemHeight + Spacer) * happens);
+                    rect.anchoredPosition = new Vector3(-ColumnSpacer - ItemWidth / 2 - (ItemWidth + ColumnSpacer) * (Columns - columnsRevised), -Spacer - ItemHeight / 2 - (ItemHeight + Spacer) * happens);
                 }
                 columnsRevised++;
                 if (columnsRevised > Columns)
@@ -143,11 +142,11 @@ public class Lister : MonoBehaviour
     /// <param name="ListingPrefabs"></param>
     public Listing[] list(GameObject[] ListingPrefabs)
     {
-        // Mixed prefabs: an empty array divides by zero for the height and throws at
-        // ListingPrefabs[0].
+        // Mixed prefabs: an empty array only clears the list.
         int Count = ListingPrefabs.Length;
         Listing[] ListReturn = new Listing[Count];
         Clear();        
+        if (Count == 0) return ListReturn;
 
         // Calc average height
         float Height = 0;
@@ -186,7 +185,7 @@ public class Lister : MonoBehaviour
             }
         }
 
-        ListingParent.sizeDelta = new Vector2(ListingParent.sizeDelta.x, Spacer + (Spacer + Height) * Mathf.RoundToInt(Count / (float)Columns + 0.1f));
+        ListingParent.sizeDelta = new Vector2(ListingParent.sizeDelta.x, Spacer + (Spacer + Height) * Mathf.CeilToInt(Count / (float)Columns));
         if (AdaptListingToFitColumns)
             ItemWidth = (ListingParent.rect.width - ColumnSpacer * (Columns + 1)) / Columns;
 
@@ -223,13 +222,13 @@ public class Lister : MonoBehaviour
                 {
                     rect.anchorMin = new Vector2(0, 1);
                     rect.anchorMax = new Vector2(0, 1);
-                    rect.anchoredPosition = new Vector3(ColumnSpacer + ItemWidth / 2 + (ItemWidth + Spacer) * (columnsRevised - 1), -Spacer - Height / 2 - Pos);
+                    rect.anchoredPosition = new Vector3(ColumnSpacer + ItemWidth / 2 + (ItemWidth + ColumnSpacer) * (columnsRevised - 1), -Spacer - Height / 2 - Pos);
                 }
                 else
                 {
                     rect.anchorMin = new Vector2(1, 1);
                     rect.anchorMax = new Vector2(1, 1);
-                    rect.anchoredPosition = new Vector3(-ColumnSpacer - ItemWidth / 2 - (ItemWidth + Spacer) * (Columns - columnsRevised), -Spacer - Height / 2 - Pos);
+                    rect.anchoredPosition = new Vector3(-ColumnSpacer - ItemWidth / 2 - (ItemWidth + ColumnSpacer) * (Columns - columnsRevised), -Spacer - Height / 2 - Pos);
                 }
                 columnsRevised++;
                 if (columnsRevised > Columns)
@@ -238,9 +237,9 @@ public class Lister : MonoBehaviour
                     happens++;
                 }
             }
-            // Pos grows after every item even in multi-column layouts, so items in the same row
-            // still step down.
-            Pos += Spacer + Height;
+            // Pos grows once a row is full, so items in the same row line up.
+            if (columnsRevised == 1)
+                Pos += Spacer + Height;
         }
         return ListReturn;
     }

@@ -94,6 +94,11 @@ namespace Tests
             Assert.Equal(9, At<Door>(3, 1).Signal);
             Assert.Equal(7, At<Door>(2, 1).Signal);
             Assert.Contains("IntegerListing: Signal [9]", Program.Show());
+
+            // A sign's text is no attribute of the player on it, nor of a gem it is pasted on.
+            Run("send Editor SetMode Place", "send \"TileListing: Player\" SetEdit", "click 8 1", "send Editor SetMode Edit",
+                "click 5 1", "send \"IntegerListing: Value\" SetValue 3", "click 8 1", "key C", "click 5 1", "key V");
+            Assert.Equal(3, At<Gem>(5, 1).PointTier);
             Assert.Empty(Engine.Errors);
         }
 
@@ -202,6 +207,23 @@ namespace Tests
             Assert.Same(At<Checkpoint>(5, 2), At<Gem>(5, 2).tile);
             Assert.Same(At<Sign>(3, 2), At<Player>(3, 2).tile);
             Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void ListersLayOutRowsInTheirColumns()
+        {
+            Run("send MenuMaster EditNew", "send \"TileListing: Door\" SetEdit", "click 1 1");
+            Lister place = GameObject.Find("PlaceLister").GetComponent<Lister>();
+            place.Columns = 7;
+            Run("send Editor SetMode Place");
+            // 15 rows in 7 columns take 3 rows of 40 + 25.
+            Assert.Equal(25 + 3 * 65, place.ListingParent.sizeDelta.y);
+
+            GameObject.Find("EditLister").GetComponent<Lister>().Columns = 2;
+            Run("send Editor SetMode Edit", "click 1 1");
+            Assert.Equal(GameObject.Find("TileInfo: 0").GetComponent<RectTransform>().anchoredPosition.y,
+                GameObject.Find("IntegerListing: Signal").GetComponent<RectTransform>().anchoredPosition.y);
+            Assert.Equal(-25 - 20 - 65, GameObject.Find("BooleanListing: Normally closed").GetComponent<RectTransform>().anchoredPosition.y);
         }
 
         [Fact]

@@ -258,6 +258,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ALevelWithLessDataThanTilesLoadsTheRestEmpty()
+        {
+            Level level = MakeLevel("Short", "###", "#P.", "###");
+            System.Array.Resize(ref level.TileDataArray, 7);
+            StaticHolder.level = level;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Play");
+            Run("wait 1");
+            Assert.Equal(new[] { "##.", "#P.", "###" }, Screen());
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void DeathRestartsTheLevelOrBringsBackTheLastCheckpoint()
         {
             Play(MakeLevel("Checkpoint",
