@@ -25,9 +25,7 @@ public class Lister : MonoBehaviour
         // Clear keeps ListingParent's first child, so that child must be a placeholder not meant
         // for listing.
         Clear();
-        float ItemHeight;
-
-        ItemHeight = ListingPrefab.GetComponent<RectTransform>().sizeDelta.y;
+        float ItemHeight = ListingPrefab.GetComponent<RectTransform>().sizeDelta.y;
         float ItemWidth = ListingPrefab.GetComponent<RectTransform>().sizeDelta.x;
                     
         if (AutoColumns)
@@ -74,9 +72,9 @@ public class Lister : MonoBehaviour
         if (AdaptListingToFitColumns)
             ItemWidth = (ListingParent.rect.width - ColumnSpacer * (Columns + 1)) / Columns;
 
-        // happens is the current row index; columnsRevised is the 1-based column within that row.
-        int happens = 0;
-        int columnsRevised = 1;
+        // column counts from 1 within the row.
+        int row = 0;
+        int column = 1;
         for (int i = 0; i < Count; i++)
         {
             // Setup object
@@ -103,32 +101,32 @@ public class Lister : MonoBehaviour
             // top.
             if (Columns == 1)
             {
-                rect.anchoredPosition = new Vector3(rect.anchoredPosition.x, -Spacer - ItemHeight / 2 - (ItemHeight + Spacer) * happens);
-                happens++;
+                rect.anchoredPosition = new Vector3(rect.anchoredPosition.x, -Spacer - ItemHeight / 2 - (ItemHeight + Spacer) * row);
+                row++;
             }
             else
             {
                 // Left half of columns is anchored to the top-left and right half to the
                 // top-right, so each side's gaps are measured from its own edge; with 3 columns
                 // only column 1 is left-anchored.
-                if (columnsRevised <= Columns / 2)
+                if (column <= Columns / 2)
                 {
                     rect.anchorMin = new Vector2(0, 1);
                     rect.anchorMax = new Vector2(0, 1);
                     // ColumnSpacer is both the outer margin and the gap between columns.
-                    rect.anchoredPosition = new Vector3(ColumnSpacer + ItemWidth / 2 + (ItemWidth + ColumnSpacer) * (columnsRevised - 1), -Spacer - ItemHeight / 2 - (ItemHeight + Spacer) * happens);
+                    rect.anchoredPosition = new Vector3(ColumnSpacer + ItemWidth / 2 + (ItemWidth + ColumnSpacer) * (column - 1), -Spacer - ItemHeight / 2 - (ItemHeight + Spacer) * row);
                 }
                 else
                 {
                     rect.anchorMin = new Vector2(1, 1);
                     rect.anchorMax = new Vector2(1, 1);
-                    rect.anchoredPosition = new Vector3(-ColumnSpacer - ItemWidth / 2 - (ItemWidth + ColumnSpacer) * (Columns - columnsRevised), -Spacer - ItemHeight / 2 - (ItemHeight + Spacer) * happens);
+                    rect.anchoredPosition = new Vector3(-ColumnSpacer - ItemWidth / 2 - (ItemWidth + ColumnSpacer) * (Columns - column), -Spacer - ItemHeight / 2 - (ItemHeight + Spacer) * row);
                 }
-                columnsRevised++;
-                if (columnsRevised > Columns)
+                column++;
+                if (column > Columns)
                 {
-                    columnsRevised = 1;
-                    happens++;
+                    column = 1;
+                    row++;
                 }
             }
         }
@@ -190,8 +188,8 @@ public class Lister : MonoBehaviour
             ItemWidth = (ListingParent.rect.width - ColumnSpacer * (Columns + 1)) / Columns;
 
 
-        int happens = 0;
-        int columnsRevised = 1;
+        int row = 0;
+        int column = 1;
         float Pos = 0f;
         for (int i = 0; i < Count; i++)
         {
@@ -214,31 +212,31 @@ public class Lister : MonoBehaviour
             if (Columns == 1)
             {
                 rect.anchoredPosition = new Vector3(rect.anchoredPosition.x, -Spacer - Height / 2 - Pos);
-                happens++;
+                row++;
             }
             else
             {
-                if (columnsRevised <= Columns / 2)
+                if (column <= Columns / 2)
                 {
                     rect.anchorMin = new Vector2(0, 1);
                     rect.anchorMax = new Vector2(0, 1);
-                    rect.anchoredPosition = new Vector3(ColumnSpacer + ItemWidth / 2 + (ItemWidth + ColumnSpacer) * (columnsRevised - 1), -Spacer - Height / 2 - Pos);
+                    rect.anchoredPosition = new Vector3(ColumnSpacer + ItemWidth / 2 + (ItemWidth + ColumnSpacer) * (column - 1), -Spacer - Height / 2 - Pos);
                 }
                 else
                 {
                     rect.anchorMin = new Vector2(1, 1);
                     rect.anchorMax = new Vector2(1, 1);
-                    rect.anchoredPosition = new Vector3(-ColumnSpacer - ItemWidth / 2 - (ItemWidth + ColumnSpacer) * (Columns - columnsRevised), -Spacer - Height / 2 - Pos);
+                    rect.anchoredPosition = new Vector3(-ColumnSpacer - ItemWidth / 2 - (ItemWidth + ColumnSpacer) * (Columns - column), -Spacer - Height / 2 - Pos);
                 }
-                columnsRevised++;
-                if (columnsRevised > Columns)
+                column++;
+                if (column > Columns)
                 {
-                    columnsRevised = 1;
-                    happens++;
+                    column = 1;
+                    row++;
                 }
             }
             // Pos grows once a row is full, so items in the same row line up.
-            if (columnsRevised == 1)
+            if (column == 1)
                 Pos += Spacer + Height;
         }
         return ListReturn;
