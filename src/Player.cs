@@ -35,8 +35,8 @@ public class Player : TileEntity
         {
             Boulder b = (Boulder)Entity;
             // A boulder crushes the player only when it lands on them from above while it has
-            // Speed; the second Speed check is redundant.
-            if (Dir.y <= -1 && b.Speed) if (b.Speed) Die();
+            // Speed.
+            if (Dir.y <= -1 && b.Speed) Die();
         }
         else if (Entity.Type == "Gem")
         {
@@ -70,11 +70,11 @@ public class Player : TileEntity
         tile.entity = null;
         tile = null;
         InControl = false;
-        StartCoroutine(Udedboi());
+        StartCoroutine(ReturnToCheckpoint());
     }
 
 
-    public IEnumerator Udedboi()
+    public IEnumerator ReturnToCheckpoint()
     {
         // The half-second pause lets the death show before the checkpoint is restored.
         yield return new WaitForSeconds(0.5f);
