@@ -50,7 +50,7 @@ public struct CompactableDataEntry
     public static CompactableDataEntry FromByteArray(byte[] bytes)
     {
         int BytesTaken;
-        return CompactableDataEntry.FromByteArray(bytes, out BytesTaken );
+        return CompactableDataEntry.FromByteArray(bytes, out BytesTaken);
     }
 
     /// <summary>
@@ -89,7 +89,6 @@ public struct CompactableDataEntry
                 StringBytes[i] = bytes[i + 2];
             }
 
-            BytesTaken = 0;
             returnValue.ValueString = ByteConverter.ByteArrayToString(StringBytes, out BytesTaken);
             // Add the index and type header bytes so the count covers the whole entry.
             BytesTaken = BytesTaken + 2;

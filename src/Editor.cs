@@ -190,8 +190,7 @@ public class Editor : MonoBehaviour
 
     public void Test()
     {
-        GameObject Player;
-        Player = GameMaster.master.GetTileOrEntityOfType("Player");
+        GameObject Player = GameMaster.master.GetTileOrEntityOfType("Player");
         if (Player != null)
         {
             Camera.main.GetComponent<Follow>().ToFollow = Player.transform;

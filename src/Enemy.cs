@@ -44,10 +44,10 @@ public class Enemy : TileEntity
                 {
                     // Adding or subtracting 2 reverses the direction, for example 1 (right)
                     // becomes 3 (left).
-                    if (Direction >= (byte)2)
-                        Direction -= (byte)2;
+                    if (Direction >= 2)
+                        Direction -= 2;
                     else
-                        Direction += (byte)2;
+                        Direction += 2;
                 }
         }
     }

@@ -265,7 +265,7 @@ public class GameMaster : MonoBehaviour
                 Destroy(currentTileOrEntity.entity.gameObject);
             }
             Destroy(currentTileOrEntity.gameObject);
-            currentTileOrEntity = TileAndEntityFromInt(coords, type);
+            TileAndEntityFromInt(coords, type);
         }
     }
     
