@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The Play scene (jobs P1-P10): levels made with MakeLevel, played from the menu and driven with keys.
+    /// The Play scene: levels made with MakeLevel, played from the menu and driven with keys.
     /// A step takes about 11 frames, so "key D" then "wait 15" is one finished step.
     /// </summary>
     public class PlayTests : GameTest
